@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using Sysabex.Licensing.Server.Services.Dto.Activation;
+using Sysabex.Licensing.Server.Services.Dto.License;
+using Sysabex.Licensing.Server.WebServices.Common;
+
+namespace Sysabex.Licensing.Server.WebServices.ActivatorServ.Dto
+{
+    [DataContract]
+    public class LicenseListResp : ResponseBase
+    {
+        [DataMember]
+        public IList<LicenseShortInfo> Licenses = new List<LicenseShortInfo>();
+    }
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using Sysabex.Licensing.Server.Services.Dto.Product;
+using Sysabex.Licensing.Server.WebServices.Common;
+
+namespace Sysabex.Licensing.Server.WebServices.ControllerServ.Dto
+{
+  [DataContract]
+  public class SolutionTempListResp : ResponseBase
+  {
+    [DataMember]
+    public IList<SolutionTempInfo> SolutionTemplates = new List<SolutionTempInfo>();
+  }
+}
