@@ -10,7 +10,6 @@ using Sysabex.Licensing.Server.Core;
 using Sysabex.Licensing.Server.WebServices.Common;
 using Sysabex.Licensing.Server.WebServices.InfoObjs;
 using Sysabex.Common.TM.Ext;
-using Sysabex.Licensing.Server.Services.Dto.LicenseKeyManager;
 using Sysabex.Licensing.Server.Services.Dto.Common;
 using Sysabex.Licensing.Server.Services.Dto.Common.Ex;
 using System.Security.AccessControl;
@@ -18,7 +17,6 @@ using Sysabex.Licensing.Server.Core.Exceptions;
 using Sysabex.Licensing.Server.Entities;
 using Sysabex.Licensing.Server.Repository;
 using Sysabex.Licensing.Server.DomainServices;
-using Sysabex.Licensing.Server.DomainServices.Dto;
 
 namespace Sysabex.Licensing.Server.WebServices.ControllerServ
 {

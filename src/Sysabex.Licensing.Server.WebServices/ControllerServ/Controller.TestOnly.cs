@@ -16,7 +16,6 @@ using Sysabex.Licensing.Server.Core;
 using Sysabex.Licensing.Server.Core.Exceptions;
 using Sysabex.Licensing.Server.Entities;
 using Sysabex.Licensing.Server.DomainServices;
-using Sysabex.Licensing.Server.DomainServices.Dto;
 
 using Sysabex.Licensing.Server.WebServices.Common;
 using Sysabex.Licensing.Server.WebServices.InfoObjs;
@@ -88,10 +87,10 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
                     if (currUser == null)
                         throw new AccessDeniedEx("Credential_Add()");
 
+                    ret.CredentialId = srv.AddUser(usernameNew, passRawNew);
+
                     tx.Complete();
                 }
-
-                ret.CredentialId = 0;
 
                 ret.Ok();
             }

@@ -1,0 +1,11 @@
+using System;
+
+namespace Sysabex.Licensing.Server.Core.Exceptions
+{
+    public class AccessDeniedEx : Exception
+    {
+        public AccessDeniedEx(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Sysabex.Licensing.Server.Core
+{
+    public enum RunMode
+    {
+        WarmApp
+    }
+}

@@ -1,0 +1,10 @@
+namespace Sysabex.Licensing.Server.Entities
+{
+    public enum LicenseActivationError
+    {
+        UnknownProduct = 1,
+        UnknownLicense,
+        InvalidFarmKey,
+        ActivatedOnAnotherFarm
+    }
+}

@@ -1,0 +1,9 @@
+namespace Sysabex.Licensing.Server.Services.Dto.Common
+{
+    public enum ValidationType
+    {
+        None,
+        LicenseDef_Add,
+        LicenseDef_Update
+    }
+}

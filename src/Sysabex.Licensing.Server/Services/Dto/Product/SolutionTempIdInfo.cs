@@ -1,0 +1,16 @@
+using System.Runtime.Serialization;
+
+namespace Sysabex.Licensing.Server.Services.Dto.Product
+{
+    [DataContract]
+    public class SolutionTempIdInfo
+    {
+        [DataMember]
+        public string Identifier;
+
+        public override string ToString()
+        {
+            return Identifier;
+        }
+    }
+}
