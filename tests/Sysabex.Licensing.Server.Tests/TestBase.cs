@@ -56,6 +56,7 @@ namespace Sysabex.Licensing.Server.Tests
         {
             var def = Controller.LicenseDef_GetTemplate(Admin, new ProductIdInfo { Identifier = productId }).LicenseDef;
             def.Identifier = new LicenseDefId(id);
+            def.Description = Texts("en:" + id);
             def.Parameters.Single(p => p.Name == "Edition").Value = edition;
             var resp = Controller.LicenseDef_Add(Admin, def);
             Assert.True(resp.IsOk);
