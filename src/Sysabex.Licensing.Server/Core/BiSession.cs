@@ -14,9 +14,11 @@ namespace Sysabex.Licensing.Server.Core
 
         private readonly BiSession m_Previous;
 
+        private readonly ISession m_Session;
+
         internal BiSession(ISession session, Credential user)
         {
-            Session = session;
+            m_Session = session;
             User = user;
             m_Previous = s_Current;
             s_Current = this;
@@ -27,14 +29,12 @@ namespace Sysabex.Licensing.Server.Core
             get { return s_Current; }
         }
 
-        public ISession Session { get; private set; }
-
         public Credential User { get; private set; }
 
         public void Dispose()
         {
             s_Current = m_Previous;
-            Session.Dispose();
+            m_Session.Dispose();
         }
     }
 }
