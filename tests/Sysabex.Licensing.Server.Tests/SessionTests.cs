@@ -1,6 +1,9 @@
 using System.Linq;
 using System.ServiceModel;
+using Sysabex.Licensing.Server.Core;
 using Sysabex.Licensing.Server.Core.Exceptions;
+using Sysabex.Licensing.Server.Entities;
+using Sysabex.Licensing.Server.Repository;
 using Sysabex.Licensing.Server.WebServices;
 using Sysabex.Licensing.Server.WebServices.ControllerServ;
 using Sysabex.Licensing.Server.WebServices.DevServ;
@@ -45,6 +48,10 @@ namespace Sysabex.Licensing.Server.Tests
             Assert.True(resp.CredentialId > 0);
             Assert.True(Controller.Product_GetAll(new MethodCred { UserName = "operator", PasswordRaw = "secret" }, null).IsOk);
             AssertError<AccessDeniedEx>(Controller.Credential_Add("operator", "wrong", "other", "pass"));
+
+            Assert.True(Controller.Credential_Add(Admin.UserName, Admin.PasswordRaw, "operator2", "secret").IsOk);
+            using (BiSessionFactory.OpenSession(Admin.UserName, Admin.PasswordRaw))
+                Assert.Equal(2, SessionFactory.CurrentSession.GetDataSource<Credential>().Where(c => c.UserName.StartsWith("operator")).Select(c => c.PasswordHash).Distinct().Count());
         }
 
         [Fact]
