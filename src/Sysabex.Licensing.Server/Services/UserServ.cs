@@ -20,7 +20,8 @@ namespace Sysabex.Licensing.Server.Services
             var credential = Source<Credential>().SingleOrDefault(c => c.UserName == userName);
             if (credential == null)
                 return null;
-            if (!credential.PasswordHash.Contains(":"))
+            string[] parts = credential.PasswordHash.Split(':');
+            if (parts.Length == 1)
             {
                 // a hash of a store written before salted hashes: it is replaced at the first sign-in
                 if (credential.PasswordHash != LegacyHash(passRaw))
@@ -29,7 +30,6 @@ namespace Sysabex.Licensing.Server.Services
                 Session.SubmitChanges();
                 return credential;
             }
-            string[] parts = credential.PasswordHash.Split(':');
             return Derive(passRaw, Convert.FromBase64String(parts[0])).SequenceEqual(Convert.FromBase64String(parts[1])) ? credential : null;
         }
 
