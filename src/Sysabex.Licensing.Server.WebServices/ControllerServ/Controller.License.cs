@@ -22,11 +22,11 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
 {
     public partial class Controller : IController
     {
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseResp License_GetTemplate(MethodCred cred, LicenseDefId licDefId)
+        public LicenseResp License_GetTemplate(MethodCred cred, LicenseDefId licDefId)
         {
             logger.Trace(StringExt.StrFormat("ControllerServ.License_GetTemplate(..) Cred='{0}', LicDef='{1}'", cred, licDefId));
 
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseResp ret = new LicenseResp();
+            LicenseResp ret = new LicenseResp();
 
             try
             {
@@ -35,7 +35,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
                 // Valid. input.
                 if (ret.ValidationResult.NotNull(licDefId, "licDefId"))
                 {
-                    Services.Dto.Common.ValidationResult vresult = licDefId.ValidateRequest("licDefId", default(ValidationType), null);
+                    ValidationResult vresult = licDefId.ValidateRequest("licDefId", default(ValidationType), null);
                     if (vresult != null)
                         ret.ValidationResult.AddSubResult(vresult);
                 }
@@ -43,12 +43,12 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
                 // Invalid input
                 if (ret.ValidationResult.AnyResult())
                 {
-                    Sysabex.Licensing.Server.Services.Dto.Common.ValidationResult vresult = ret.ValidationResult;
+                    ValidationResult vresult = ret.ValidationResult;
                     throw new ValidateRequestEx("Invalid Request: " + vresult);
                 }
 
                 // Operation.
-                using (var biSession = Sysabex.Licensing.Server.Core.BiSessionFactory.OpenSession(cred.UserName, cred.PasswordRaw))
+                using (var biSession = BiSessionFactory.OpenSession(cred.UserName, cred.PasswordRaw))
                 {
                     LicenseServ srv = new LicenseServ();
                     ret.License = srv.GetTemplate(licDefId);
@@ -68,11 +68,11 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return ret;
         }
 
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseListResp License_GetList(MethodCred cred, LicensesFilter filter = null)
+        public LicenseListResp License_GetList(MethodCred cred, LicensesFilter filter = null)
         {
             logger.Trace(StringExt.StrFormat("ControllerServ.License_GetList(..) Credential='{0}'", cred.UserName));
 
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseListResp ret = new LicenseListResp();
+            LicenseListResp ret = new LicenseListResp();
 
             try
             {
@@ -88,7 +88,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
 
                     ret.TotalCount = result.Total;
                     if (result.PageInfo != null)
-                        ret.Pager = new Services.Dto.Common.Pager(result.PageInfo.PageIndex, result.PageInfo.PageSize);
+                        ret.Pager = new Pager(result.PageInfo.PageIndex, result.PageInfo.PageSize);
                 }
 
                 ret.Ok();
@@ -104,10 +104,10 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return ret;
         }
 
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseFullListResp License_GetByIds(MethodCred cred,
+        public LicenseFullListResp License_GetByIds(MethodCred cred,
             IList<LicenseId> licenseIds, LicensesFilter filter = null)
         {
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseFullListResp ret = new LicenseFullListResp();
+            LicenseFullListResp ret = new LicenseFullListResp();
 
             try
             {
@@ -142,9 +142,9 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return ret;
         }
 
-        public Sysabex.Licensing.Server.WebServices.Common.VoidResp License_Delete(MethodCred cred, LicenseId licenseId)
+        public VoidResp License_Delete(MethodCred cred, LicenseId licenseId)
         {
-            Sysabex.Licensing.Server.WebServices.Common.VoidResp ret = new VoidResp();
+            VoidResp ret = new VoidResp();
 
             try
             {
@@ -169,9 +169,9 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return ret;
         }
 
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseResp License_Get(MethodCred cred, LicenseId licenseId)
+        public LicenseResp License_Get(MethodCred cred, LicenseId licenseId)
         {
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseResp ret = new LicenseResp();
+            LicenseResp ret = new LicenseResp();
 
             try
             {
@@ -197,22 +197,22 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return ret;
         }
 
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseResp License_Add(MethodCred cred, LicenseInfo licenseInfo)
+        public LicenseResp License_Add(MethodCred cred, LicenseInfo licenseInfo)
         {
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseResp ret = new LicenseResp();
+            LicenseResp ret = new LicenseResp();
             try
             {
                 LicensingServer.Configure();
                 
                 // valid. licenseInfo
-                Services.Dto.Common.ValidationResult valRes = licenseInfo.ValidateRequest("licenseInfo", default(ValidationType), null);
+                ValidationResult valRes = licenseInfo.ValidateRequest("licenseInfo", default(ValidationType), null);
                 if (valRes != null)
                     ret.ValidationResult.AddSubResult(valRes);
 
                 // Check input
                 if (ret.ValidationResult.AnyResult())
                 {
-                    Services.Dto.Common.ValidationResult vResult = ret.ValidationResult;
+                    ValidationResult vResult = ret.ValidationResult;
                     throw new ValidateRequestEx("Invalid Request: " + vResult);
                 }
                                 
@@ -237,9 +237,9 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return ret;
         }
 
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseResp License_Update(MethodCred cred, LicenseInfo licenseInfo)
+        public LicenseResp License_Update(MethodCred cred, LicenseInfo licenseInfo)
         {
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseResp ret = new LicenseResp();
+            LicenseResp ret = new LicenseResp();
 
             try
             {
@@ -266,9 +266,9 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return ret;
         }
 
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseResp License_UpdateComment(MethodCred cred, LicenseId licenseId, string comment)
+        public LicenseResp License_UpdateComment(MethodCred cred, LicenseId licenseId, string comment)
         {
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseResp ret = new LicenseResp();
+            LicenseResp ret = new LicenseResp();
 
             try
             {
@@ -295,9 +295,9 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return ret;
         }
 
-        public Sysabex.Licensing.Server.WebServices.Common.VoidResp FarmKey_Add(MethodCred cred, Services.Dto.License.LicenseId licId, FarmKeyWsDto farmKeyWsDto)
+        public VoidResp FarmKey_Add(MethodCred cred, LicenseId licId, FarmKeyWsDto farmKeyWsDto)
         {
-            Sysabex.Licensing.Server.WebServices.Common.VoidResp ret = new VoidResp();
+            VoidResp ret = new VoidResp();
 
             try
             {

@@ -16,11 +16,11 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
 {
     public partial class Controller : IController
     {
-        public Sysabex.Licensing.Server.WebServices.Common.VoidResp LicenseDef_Delete(MethodCred cred, LicenseDefId licenseId)
+        public VoidResp LicenseDef_Delete(MethodCred cred, LicenseDefId licenseId)
         {
             logger.Trace("LicenseDef_Delete() start");
 
-            Sysabex.Licensing.Server.WebServices.Common.VoidResp ret = new VoidResp();
+            VoidResp ret = new VoidResp();
 
             try
             {
@@ -45,10 +45,10 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return ret;
         }
 
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseDefListResp LicenseDef_GetList(MethodCred cred,
+        public LicenseDefListResp LicenseDef_GetList(MethodCred cred,
             LicenseDefRowFilter rowFilter, LangFilterInfo langFilter)
         {
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseDefListResp ret = new LicenseDefListResp();
+            LicenseDefListResp ret = new LicenseDefListResp();
 
             try
             {
@@ -76,9 +76,9 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return ret;
         }
 
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseDefListResp LicenseDef_GetByIds(MethodCred cred, IList<LicenseDefId> licDefIds, LangFilterInfo langFilter)
+        public LicenseDefListResp LicenseDef_GetByIds(MethodCred cred, IList<LicenseDefId> licDefIds, LangFilterInfo langFilter)
         {
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseDefListResp ret = new LicenseDefListResp();
+            LicenseDefListResp ret = new LicenseDefListResp();
 
             try
             {
@@ -106,11 +106,11 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return ret;
         }
 
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseDefResp LicenseDef_Get(MethodCred cred, LicenseDefId licenseId, LangFilterInfo langFilter)
+        public LicenseDefResp LicenseDef_Get(MethodCred cred, LicenseDefId licenseId, LangFilterInfo langFilter)
         {
             logger.Trace("LicenseDef_Get() start");
 
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseDefResp ret = new LicenseDefResp();
+            LicenseDefResp ret = new LicenseDefResp();
 
             try
             {
@@ -136,11 +136,11 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return ret;
         }
 
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseDefResp LicenseDef_Update(MethodCred cred, LicenseDefInfo licenseDef, bool removeNotExistngLanguages)
+        public LicenseDefResp LicenseDef_Update(MethodCred cred, LicenseDefInfo licenseDef, bool removeNotExistngLanguages)
         {
             logger.Trace("LicenseDef_Update() start");
 
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseDefResp ret = new LicenseDefResp();
+            LicenseDefResp ret = new LicenseDefResp();
 
             try
             {
@@ -150,7 +150,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
 
                 if (ret.ValidationResult.NotNull(licenseDef, "licenseDef"))
                 {
-                    Services.Dto.Common.ValidationResult vresult = licenseDef.ValidateRequest("licenseDef",
+                    ValidationResult vresult = licenseDef.ValidateRequest("licenseDef",
                         ValidationType.LicenseDef_Update, null);
                     if (vresult != null)
                         ret.ValidationResult.AddSubResult(vresult);
@@ -180,11 +180,11 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return ret;
         }
 
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseDefResp LicenseDef_Add(MethodCred cred, LicenseDefInfo licenseDef)
+        public LicenseDefResp LicenseDef_Add(MethodCred cred, LicenseDefInfo licenseDef)
         {
             logger.Trace("LicenseDef_Add(...) start");
 
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseDefResp ret = new LicenseDefResp();
+            LicenseDefResp ret = new LicenseDefResp();
 
             try
             {
@@ -194,7 +194,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
 
                 if (ret.ValidationResult.NotNull(licenseDef, "licenseDef"))
                 {
-                    Services.Dto.Common.ValidationResult vresult = licenseDef.ValidateRequest("licenseDef", 
+                    ValidationResult vresult = licenseDef.ValidateRequest("licenseDef", 
                         ValidationType.LicenseDef_Add, null);
                     if (vresult != null)
                         ret.ValidationResult.AddSubResult(vresult);
@@ -223,9 +223,9 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return ret;
         }
 
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseParamTypesResp LicenseDef_GetParameterTypes(MethodCred cred)
+        public LicenseParamTypesResp LicenseDef_GetParameterTypes(MethodCred cred)
         {
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseParamTypesResp ret = new LicenseParamTypesResp();
+            LicenseParamTypesResp ret = new LicenseParamTypesResp();
 
             try
             {
@@ -252,9 +252,9 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return ret;
         }
 
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseDefResp LicenseDef_GetTemplate(MethodCred cred, ProductIdInfo productId)
+        public LicenseDefResp LicenseDef_GetTemplate(MethodCred cred, ProductIdInfo productId)
         {
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseDefResp ret = new LicenseDefResp();
+            LicenseDefResp ret = new LicenseDefResp();
 
             try
             {

@@ -17,9 +17,9 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
 {
     public partial class Controller : IController
     {
-        public Sysabex.Licensing.Server.WebServices.Common.ResponseBase Product_Add(MethodCred cred, ProductInfo prodInfo)
+        public ResponseBase Product_Add(MethodCred cred, ProductInfo prodInfo)
         {
-            Sysabex.Licensing.Server.WebServices.Common.ResponseBase ret = new ResponseBase();
+            ResponseBase ret = new ResponseBase();
 
             try
             {
@@ -50,7 +50,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
 
         public ProductListResp Product_GetAll(MethodCred cred, string[] languagesSymbolsFilter)
         {
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.ProductListResp ret = new ProductListResp();
+            ProductListResp ret = new ProductListResp();
 
             try
             {
@@ -83,7 +83,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
 
         public ProductListResp Product_GetAllBy(MethodCred cred, SolutionTempIdInfo solutionTempId, string[] languagesSymbolsFilter)
         {
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.ProductListResp ret = new ProductListResp();
+            ProductListResp ret = new ProductListResp();
 
             try
             {
@@ -112,7 +112,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
 
         public ProductResp Product_Get(MethodCred cred, ProductIdInfo productIdentifier, string[] languagesSymbolsFilter)
         {
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.ProductResp ret = new ProductResp();
+            ProductResp ret = new ProductResp();
 
             try
             {
@@ -139,12 +139,12 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return ret;
         }
 
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.ProductResp Product_Update(MethodCred cred, 
+        public ProductResp Product_Update(MethodCred cred, 
             ProductInfo prodInfo, bool removeNotExistngLanguages)
         {
             logger.Trace("Controller.Product_Update(...)");
 
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.ProductResp ret = new ProductResp();
+            ProductResp ret = new ProductResp();
 
             try
             {
@@ -177,9 +177,9 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return ret;
         }
 
-        public Sysabex.Licensing.Server.WebServices.Common.VoidResp Product_Delete(MethodCred cred, ProductIdInfo productId)
+        public VoidResp Product_Delete(MethodCred cred, ProductIdInfo productId)
         {
-            Sysabex.Licensing.Server.WebServices.Common.VoidResp ret = new VoidResp();
+            VoidResp ret = new VoidResp();
 
             try
             {
@@ -206,7 +206,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
 
         public VoidResp Product_UpdateSolutionTempAssociations(MethodCred cred, ProductIdInfo prodId, IList<SolutionTempIdInfo> solutionTempIds)
         {
-            Sysabex.Licensing.Server.WebServices.Common.VoidResp ret = new VoidResp();
+            VoidResp ret = new VoidResp();
 
             try
             {

@@ -17,9 +17,9 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
         /// <summary>
         /// Create Solution Template descriptor
         /// </summary>
-        public Sysabex.Licensing.Server.WebServices.Common.VoidResp SolutionTemp_Add(MethodCred cred, SolutionTempInfo solutionTempInfo)
+        public VoidResp SolutionTemp_Add(MethodCred cred, SolutionTempInfo solutionTempInfo)
         {
-            Sysabex.Licensing.Server.WebServices.Common.VoidResp ret = new VoidResp();
+            VoidResp ret = new VoidResp();
 
             try
             {
@@ -52,9 +52,9 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return SolutionTemp_GetAll(cred, null);
         }
 
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.SolutionTempListResp SolutionTemp_GetAll(MethodCred cred, LangFilterInfo langFilter)
+        public SolutionTempListResp SolutionTemp_GetAll(MethodCred cred, LangFilterInfo langFilter)
         {
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.SolutionTempListResp ret = new SolutionTempListResp();
+            SolutionTempListResp ret = new SolutionTempListResp();
 
             try
             {
@@ -92,7 +92,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
         /// </summary>
         public SolutionTempListResp SolutionTemp_GetAllBy(MethodCred cred, ProductIdInfo productId, LangFilterInfo langFilter)
         {
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.SolutionTempListResp ret = new SolutionTempListResp();
+            SolutionTempListResp ret = new SolutionTempListResp();
 
             try
             {
@@ -121,7 +121,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
 
         public SolutionTempResp SolutionTemp_Get(MethodCred cred, SolutionTempIdInfo solTempId)
         {
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.SolutionTempResp ret = new SolutionTempResp();
+            SolutionTempResp ret = new SolutionTempResp();
 
             try
             {
@@ -148,10 +148,10 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
 
         }
 
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.SolutionTempResp SolutionTemp_Update(MethodCred cred,
+        public SolutionTempResp SolutionTemp_Update(MethodCred cred,
             SolutionTempInfo solutionTempInfo, bool removeNotExistngLanguages)
         {
-            Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.SolutionTempResp ret = new SolutionTempResp();
+            SolutionTempResp ret = new SolutionTempResp();
 
             try
             {
@@ -184,7 +184,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
 
         public VoidResp SolutionTemp_Delete(MethodCred cred, SolutionTempIdInfo solTempId)
         {
-            Sysabex.Licensing.Server.WebServices.Common.VoidResp ret = new VoidResp();
+            VoidResp ret = new VoidResp();
 
             try
             {

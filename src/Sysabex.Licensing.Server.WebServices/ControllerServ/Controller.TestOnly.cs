@@ -25,7 +25,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
 {
     public partial class Controller : IController
     {
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseResp Dev_License_Add(MethodCred cred, LicenseInfo licenseInfo)
+        public LicenseResp Dev_License_Add(MethodCred cred, LicenseInfo licenseInfo)
         {
             LicenseResp licAddResult = License_Add(cred, licenseInfo);
 
@@ -34,7 +34,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
                 using (var biSession = BiSessionFactory.OpenSession(cred.UserName, cred.PasswordRaw))
                 using (var tx = SessionFactory.TxScope())
                 {
-                    var lic = tx.Session.GetDataSource<Sysabex.Licensing.Server.Entities.License>()
+                    var lic = tx.Session.GetDataSource<License>()
                         .Single(l => l.Identifier == licAddResult.License.Identifier);
 
                     lic.CreatedDate = licenseInfo.CreatedDate;
@@ -48,7 +48,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return licAddResult;
         }
 
-        public Sysabex.Licensing.Server.WebServices.ControllerServ.Dto.LicenseDefResp Dev_LicenseDef_Add(MethodCred cred, LicenseDefInfo licenseDefInfo)
+        public LicenseDefResp Dev_LicenseDef_Add(MethodCred cred, LicenseDefInfo licenseDefInfo)
         {
             LicenseDefResp licDefAddResult = LicenseDef_Add(cred, licenseDefInfo);
 
@@ -57,7 +57,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
                 using (var biSession = BiSessionFactory.OpenSession(cred.UserName, cred.PasswordRaw))
                 using (var tx = SessionFactory.TxScope())
                 {
-                    var licDef = tx.Session.GetDataSource<Sysabex.Licensing.Server.Entities.LicenseDef>()
+                    var licDef = tx.Session.GetDataSource<LicenseDef>()
                         .Single(l => l.Identifier == licDefAddResult.LicenseDef.Identifier);
 
                     licDef.CreatedDate = licenseDefInfo.CreatedDate;
