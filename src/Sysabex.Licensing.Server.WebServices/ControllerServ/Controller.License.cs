@@ -43,8 +43,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
                 // Invalid input
                 if (ret.ValidationResult.AnyResult())
                 {
-                    ValidationResult vresult = ret.ValidationResult;
-                    throw new ValidateRequestEx("Invalid Request: " + vresult);
+                    throw new ValidateRequestEx("Invalid Request: " + ret.ValidationResult);
                 }
 
                 // Operation.
@@ -212,8 +211,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
                 // Check input
                 if (ret.ValidationResult.AnyResult())
                 {
-                    ValidationResult vResult = ret.ValidationResult;
-                    throw new ValidateRequestEx("Invalid Request: " + vResult);
+                    throw new ValidateRequestEx("Invalid Request: " + ret.ValidationResult);
                 }
                                 
                 using (var biSession = BiSessionFactory.OpenSession(cred.UserName, cred.PasswordRaw))
@@ -278,10 +276,8 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
                 {
                     LicenseServ srv = new LicenseServ();
 
-                    var licId = licenseId;
-
                     srv.UpdateLicenseComment(licenseId, comment);
-                    ret.License = srv.GetLicense(licId);
+                    ret.License = srv.GetLicense(licenseId);
                 }
                 ret.Ok();
             }
