@@ -58,8 +58,8 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             }
             catch (Exception ex)
             {
-                string strLicId = licDefId != null ? licDefId.ToString() : string.Empty;
-                logger.ErrorException(StringExt.StrFormat("License_GetTemplate(..) licId='{0}'", strLicId), ex);
+                string strLicDefId = licDefId != null ? licDefId.ToString() : string.Empty;
+                logger.ErrorException(StringExt.StrFormat("License_GetTemplate(..) licId='{0}'", strLicDefId), ex);
 
                 ret.AddErrorException(ex);
             }

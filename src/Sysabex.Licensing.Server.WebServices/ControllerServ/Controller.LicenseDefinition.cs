@@ -16,7 +16,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
 {
     public partial class Controller : IController
     {
-        public VoidResp LicenseDef_Delete(MethodCred cred, LicenseDefId licenseId)
+        public VoidResp LicenseDef_Delete(MethodCred cred, LicenseDefId licenseDefId)
         {
             logger.Trace("LicenseDef_Delete() start");
 
@@ -29,7 +29,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
                 LicenseServ srv = new LicenseServ();
                 using (var biSession = BiSessionFactory.OpenSession(cred.UserName, cred.PasswordRaw))
                 {
-                    srv.DeleteLicenseDef(licenseId);
+                    srv.DeleteLicenseDef(licenseDefId);
                 }
 
                 ret.Ok();
@@ -106,7 +106,7 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
             return ret;
         }
 
-        public LicenseDefResp LicenseDef_Get(MethodCred cred, LicenseDefId licenseId, LangFilterInfo langFilter)
+        public LicenseDefResp LicenseDef_Get(MethodCred cred, LicenseDefId licenseDefId, LangFilterInfo langFilter)
         {
             logger.Trace("LicenseDef_Get() start");
 
@@ -119,8 +119,8 @@ namespace Sysabex.Licensing.Server.WebServices.ControllerServ
                 LicenseServ srv = new LicenseServ();
                 using (var biSession = BiSessionFactory.OpenSession(cred.UserName, cred.PasswordRaw))
                 {
-                    LicenseDefInfo licinfo = srv.GetLicenseDef(licenseId, langFilter);
-                    ret.LicenseDef = licinfo;
+                    LicenseDefInfo licDefInfo = srv.GetLicenseDef(licenseDefId, langFilter);
+                    ret.LicenseDef = licDefInfo;
                 }
 
                 ret.Ok();
